@@ -57,9 +57,10 @@ internal static class Setup
 
             using (Process p = Process.Start(psi))
             {
-                // The script's exit code is never read, so Main returns 0 once PowerShell exits,
-                // whatever the script did.
                 p.WaitForExit();   // wait until the script finishes
+                // A script that fails ends in the error box like any other failure.
+                if (p.ExitCode != 0)
+                    throw new Exception("PowerShell exit code " + p.ExitCode);
             }
 
             return 0;
@@ -74,7 +75,7 @@ internal static class Setup
                 MessageBoxIcon.Error,
                 MessageBoxDefaultButton.Button1,
                 MessageBoxOptions.RightAlign | MessageBoxOptions.RtlReading);
-            // Any failure, from folder creation to process start, exits with 1.
+            // Any failure, from folder creation to the script's exit code, exits with 1.
             return 1;
         }
         // No cleanup of tempDir.
